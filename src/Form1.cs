@@ -213,8 +213,9 @@ namespace BTProg
         }
 
         /// <summary>
-        /// Port names longer than five characters are cut to their first five, e.g. "COM123"
-        /// becomes "COM12"; the array becomes the combo box's data source.
+        /// COM names longer than five characters are cut to their first five, e.g. "COM123"
+        /// becomes "COM12"; other names, such as /dev/ttyUSB0 under Mono, stay whole. The array
+        /// becomes the combo box's data source.
         /// </summary>
         private string[] ListaPortow()
         {            
@@ -223,7 +224,7 @@ namespace BTProg
             int licznik = 0;
             foreach (string port in tableP)
             {
-                if (port.Length > 5)
+                if (port.StartsWith("COM") && port.Length > 5)
                 {
                     tableP[licznik] = port.Substring(0, 5);
                 }
