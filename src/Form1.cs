@@ -88,7 +88,7 @@ namespace BTProg
         {
             openedFile.Text = msg1;
             LiczbaStronLabel.Text = "PageCount: " + msg3;
-            ByteCountLabel.Text = "ByteCount: " + msg2 + "1";
+            ByteCountLabel.Text = "ByteCount: " + msg2;
         }
 
         /// <summary>
