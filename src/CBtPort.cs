@@ -124,6 +124,11 @@ namespace BTProg
             {
                 BtCom.Open();
                 BtCom.DataReceived += new SerialDataReceivedEventHandler(portReceiver);
+                // Mono never raises DataReceived, so there a background thread polls the port.
+                if (Type.GetType("Mono.Runtime") != null)
+                {
+                    new Thread(MonoReader) { IsBackground = true }.Start(BtCom);
+                }
                 BtCom.WriteTimeout = 7000;
                 BtCom.ReadTimeout = 7000;
                 return true;
@@ -132,6 +137,32 @@ namespace BTProg
             {
                 MessageBox.Show("Port error: " + e.Message, "Error", MessageBoxButtons.OK, MessageBoxIcon.Exclamation, MessageBoxDefaultButton.Button1);
                 return false;
+            }
+        }
+
+        /// <summary>
+        /// Used on Mono only: calls portReceiver while bytes are waiting on the given port, and
+        /// ends once that port is closed or BtCom no longer holds it.
+        /// </summary>
+        private void MonoReader(object otwarty)
+        {
+            SerialPort com = (SerialPort)otwarty;
+            try
+            {
+                while (BtCom == com && com.IsOpen)
+                {
+                    if (com.BytesToRead > 0)
+                    {
+                        portReceiver(com, null);
+                    }
+                    else
+                    {
+                        Thread.Sleep(10);
+                    }
+                }
+            }
+            catch (Exception)
+            {
             }
         }
 
