@@ -44,12 +44,13 @@ namespace BTProg
         static byte[] dane = new byte[rozmiar];
         /// <summary>
         /// Handshake state: portReceiver on the serial thread sets 1 after '#' and 2 after '!', and
-        /// PortWrite2 waits on it and resets it to 0 after each frame.
+        /// PortWrite2 waits on it and resets it to 0 after each frame; Program resets it before each
+        /// run.
         /// </summary>
         byte stan;
         /// <summary>
         /// Page number of the next frame; it is stored in one byte through Convert.ToByte, which
-        /// accepts only 0 to 255, and it is reset to 0 after a run.
+        /// accepts only 0 to 255, and it is reset to 0 before and after a run.
         /// </summary>
         int strona;
         string linia = "0";
@@ -167,8 +168,8 @@ namespace BTProg
         }
 
         /// <summary>
-        /// Returns 1 after writing and -1 if the write passes the WriteTimeout; any other exception
-        /// reaches the caller.
+        /// Returns 1 after writing and -1 if the write fails, e.g. passes the WriteTimeout or finds
+        /// the port already closed by the other thread.
         /// </summary>
         public int PortWrite(string d)
         {
@@ -176,7 +177,7 @@ namespace BTProg
             {
                 BtCom.Write(d);
             }
-            catch (TimeoutException)
+            catch (Exception)
             {
                 return -1;
             }
@@ -223,7 +224,7 @@ namespace BTProg
                 {
                     BtCom.Write(d, 0, d.Length);
                 }
-                catch (TimeoutException)
+                catch (Exception)
                 {
                     return -1;
                 }
@@ -362,6 +363,8 @@ namespace BTProg
             else
             {
                 LiczbaSlow = 3;
+                strona = 0;
+                stan = 0;
                 StatusEvent("Programing...");
                 Thread Watek1 = new Thread(new ThreadStart(ProgramThread));
                 Watek1.Start();
@@ -428,15 +431,15 @@ namespace BTProg
         }
 
         /// <summary>
-        /// For each line of at least 10 characters, the hex pair at index 7-8 becomes the high byte
+        /// For each line of at least 11 characters, the hex pair at index 7-8 becomes the high byte
         /// and the pair at 9-10 the low byte, added low first; e.g. "12AB" at those positions adds
         /// 0xAB, then 0x12.
         /// </summary>
         public void WczytajPlik(string lokalizacja)
         {
             // Cleared first, so loading replaces any earlier file. On an exception the message is
-            // shown, the bytes read so far stay in Bufor, and neither StatusEvent nor InfoEvent is
-            // raised.
+            // shown, Bufor is emptied so no partial image can be programmed, and neither
+            // StatusEvent nor InfoEvent is raised.
             Bufor.Clear();
             try
             {
@@ -444,7 +447,7 @@ namespace BTProg
                 {
                     while ((linia = sr.ReadLine()) != null)
                     {
-                        if (linia.Length >= 10)
+                        if (linia.Length >= 11)
                         {
                             msb = linia.Substring(7, 2);
                             lsb = linia.Substring(9, 2);
@@ -454,15 +457,16 @@ namespace BTProg
                     }
                 }
                 StatusEvent("File Loaded");                
-                // The page count shown is the byte count divided by 255 with integer division,
-                // e.g. 600 bytes gives 2.
-                int strony = Bufor.Count / 255;                
+                // The page count shown is the number of frames, 256 data bytes each, rounded up,
+                // e.g. 600 bytes gives 3.
+                int strony = (Bufor.Count + 255) / 256;                
                 InfoEvent(lokalizacja, Bufor.Count.ToString(), strony.ToString());
             }
 
             catch (Exception e)
             {
                 MessageBox.Show(e.Message);
+                Bufor.Clear();
             }
         }
     }

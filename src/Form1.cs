@@ -131,9 +131,9 @@ namespace BTProg
             port.WczytajPlik(openFileDialog1.FileName);
             ProgresBar.Minimum = 0;
             ProgresBar.Step = 1;
-            // Maximum is the byte count divided by 255 with integer division, e.g. 1000 bytes
-            // gives 3; the bar then moves one step per frame sent.
-            ProgresBar.Maximum = port.GetBufor / 255;
+            // Maximum is the number of frames, 256 data bytes each, rounded up, e.g. 1000 bytes
+            // gives 4; the bar then moves one step per frame sent.
+            ProgresBar.Maximum = (port.GetBufor + 255) / 256;
         }
 
         /// <summary>

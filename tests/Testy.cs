@@ -50,6 +50,7 @@ namespace BTProg.Tests
             Test("job 6: Program with no file loaded", BezPliku);
             Test("job 6: '!' from the device resets the form", BladUrzadzenia);
             Test("job 6: a silent device times out with the bootloader hint", CicheUrzadzenie);
+            Test("job 6: a run after a stopped one waits for '#' and starts at page 0", Wznowienie);
             Test("job 7: closing the window stops a run and closes the port", Zamkniecie);
             Test("job 8: Help opens the help window as a dialog", Pomoc);
 
@@ -109,8 +110,8 @@ namespace BTProg.Tests
             Sprawdz(Statusy.Last() == "Status: File Loaded", "status " + Statusy.LastOrDefault());
             Sprawdz(Pole<TextBox>(forma, "openedFile").Text == plik, "path");
             Sprawdz(Pole<Label>(forma, "ByteCountLabel").Text == "ByteCount: 600", Pole<Label>(forma, "ByteCountLabel").Text);
-            Sprawdz(Pole<Label>(forma, "LiczbaStronLabel").Text == "PageCount: 2", Pole<Label>(forma, "LiczbaStronLabel").Text);
-            Sprawdz(Pole<ProgressBar>(forma, "ProgresBar").Maximum == 2, "progress bar maximum");
+            Sprawdz(Pole<Label>(forma, "LiczbaStronLabel").Text == "PageCount: 3", Pole<Label>(forma, "LiczbaStronLabel").Text);
+            Sprawdz(Pole<ProgressBar>(forma, "ProgresBar").Maximum == 3, "progress bar maximum");
             Sprawdz(Pole<List<byte>>(Port, "Bufor").SequenceEqual(dane), "bytes not low first, line by line");
 
             File.WriteAllText(plik, "000000:12AB\n000001:12ZZ\n");
@@ -119,7 +120,8 @@ namespace BTProg.Tests
             Okna.Clear();
             Statusy.Clear();
             Wczytaj(plik);
-            Sprawdz(Okna.SequenceEqual(new[] { blad }) && Statusy.Count == 0, string.Join("|", Okna) + " / " + string.Join("|", Statusy));
+            Pole<Button>(forma, "ProgramButton").PerformClick();
+            Sprawdz(Okna.SequenceEqual(new[] { blad, "First load the file." }) && Statusy.Count == 0, string.Join("|", Okna) + " / " + string.Join("|", Statusy));
         }
 
         static void Opoznienie()
@@ -170,6 +172,43 @@ namespace BTProg.Tests
             Sprawdz(Okna.SequenceEqual(new[] { "Programming Error! \n Check if the device is in Bootloader Mode." }), string.Join("|", Okna));
             Sprawdz(zakonczony == true && kroki == 0, "finished " + zakonczony + ", steps " + kroki);
             SprawdzReset();
+        }
+
+        static void Wznowienie()
+        {
+            byte[] dane = Uruchom(65536, false, 1280);
+            Przerwij();
+            Ponownie(false);
+            Czekaj(() => Statusy.Contains("Status: Programming Complete"), 20000, "Programming Complete: " + string.Join("|", Okna));
+            Czekaj(() => File.ReadAllBytes(Wyjscie).SequenceEqual(dane), 3000, "the stand-in's data to equal the file");
+            Ponownie(false);
+            Przerwij();
+            Ponownie(true);
+            Czekaj(() => zakonczony != null, 25000, "the run to end");
+            Sprawdz(Okna.SequenceEqual(new[] { "Programming Error! \n Check if the device is in Bootloader Mode." }) && kroki == 0, "a frame went out before '#': " + string.Join("|", Okna));
+        }
+
+        // Sets the stop flag, as closing the window does, once the device has answered a frame.
+        static void Przerwij()
+        {
+            Czekaj(() => kroki > 0, 10000, "a first frame");
+            Thread.Sleep(300);
+            Port.GetType().GetProperty("StopPrograming").SetValue(Port, true);
+            Czekaj(() => zakonczony == true, 5000, "the run to stop");
+            SprawdzReset();
+        }
+
+        // Starts the stand-in again, connects and presses Program for another run of the loaded file.
+        static void Ponownie(bool cichy)
+        {
+            Zatrzymaj();
+            Urzadzenie(65536, cichy);
+            Polacz();
+            Okna.Clear();
+            Statusy.Clear();
+            kroki = 0;
+            zakonczony = null;
+            Pole<Button>(forma, "ProgramButton").PerformClick();
         }
 
         static void Zamkniecie()
@@ -223,7 +262,7 @@ namespace BTProg.Tests
         static byte[] Rom(int slowa, out string plik)
         {
             plik = Path.Combine(Katalog, "test.rom");
-            List<string> linie = new List<string> { "short", "" };
+            List<string> linie = new List<string> { "short", "", "000000:12A" };
             List<byte> dane = new List<byte>();
             for (int i = 0; i < slowa; i++)
             {
