@@ -179,7 +179,7 @@ namespace BTProg.Tests
             byte[] dane = Uruchom(65536, false, 1280);
             Przerwij();
             Ponownie(false);
-            Czekaj(() => Statusy.Contains("Status: Programming Complete"), 20000, "Programming Complete: " + string.Join("|", Okna));
+            Czekaj(() => Statusy.Contains("Status: Programming Complete"), 20000, "Programming Complete");
             Czekaj(() => File.ReadAllBytes(Wyjscie).SequenceEqual(dane), 3000, "the stand-in's data to equal the file");
             Ponownie(false);
             Przerwij();
