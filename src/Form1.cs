@@ -92,8 +92,7 @@ namespace BTProg
         }
 
         /// <summary>
-        /// OpenPort returns true when the port opened, so error is true on success; only then are
-        /// Open and Program enabled.
+        /// OpenPort returns true when the port opened; only then are Open and Program enabled.
         /// </summary>
         private void ConnectButton_Click(object sender, EventArgs e)
         {
@@ -104,8 +103,8 @@ namespace BTProg
             }
             else
             {
-                bool error = port.OpenPort((string)CommComboBox.SelectedItem);
-                if(error)
+                bool connected = port.OpenPort((string)CommComboBox.SelectedItem);
+                if(connected)
                 {
                     OpenFileButton.Enabled = true;
                     ConnectButton.Text = "Disconnect";
@@ -220,13 +219,12 @@ namespace BTProg
         private string[] ListaPortow()
         {            
             string[] tableP = SerialPort.GetPortNames();            
-            SerialPort.GetPortNames();
             int licznik = 0;
-            foreach (string port in tableP)
+            foreach (string nazwa in tableP)
             {
-                if (port.StartsWith("COM") && port.Length > 5)
+                if (nazwa.StartsWith("COM") && nazwa.Length > 5)
                 {
-                    tableP[licznik] = port.Substring(0, 5);
+                    tableP[licznik] = nazwa.Substring(0, 5);
                 }
                 licznik++;
             }
