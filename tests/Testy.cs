@@ -1,5 +1,5 @@
 /*
- * Tests for BtProg, one per job in ../shared/JOBS.md plus the error paths those jobs rest on. They
+ * Tests for BtProg, one for each thing the program does plus the error paths those rest on. They
  * run under mono in Xvfb and drive Form1 as a user does, against the EL12 stand-in from stubs/ on
  * a pseudo-terminal made by socat; private members are reached by reflection. A timer closes every
  * window other than the form under test, MessageBoxes included, and records its text.
@@ -41,18 +41,18 @@ namespace BTProg.Tests
             straznik.Tick += (s, e) => ZamknijOkna();
             straznik.Start();
 
-            Test("job 1: Program.Main shows Form1 with its title and icon", Start);
-            Test("job 2: port list keeps device paths whole, at start and on click", ListaPortow);
-            Test("job 3: Connect, Disconnect and a port that can't be opened", Polaczenie);
-            Test("job 4: Open and load a .rom file; a bad hex pair shows its error", WczytajPlik);
-            Test("job 5: the Delay track bar sets the box and CBtPort.Delay", Opoznienie);
-            Test("job 6: Program sends every frame and completes", Programowanie);
-            Test("job 6: Program with no file loaded", BezPliku);
-            Test("job 6: '!' from the device resets the form", BladUrzadzenia);
-            Test("job 6: a silent device times out with the bootloader hint", CicheUrzadzenie);
-            Test("job 6: a run after a stopped one waits for '#' and starts at page 0", Wznowienie);
-            Test("job 7: closing the window stops a run and closes the port", Zamkniecie);
-            Test("job 8: Help opens the help window as a dialog", Pomoc);
+            Test("Program.Main shows Form1 with its title and icon", Start);
+            Test("port list keeps device paths whole, at start and on click", ListaPortow);
+            Test("Connect, Disconnect and a port that can't be opened", Polaczenie);
+            Test("Open and load a .rom file; a bad hex pair shows its error", WczytajPlik);
+            Test("the Delay track bar sets the box and CBtPort.Delay", Opoznienie);
+            Test("Program sends every frame and completes", Programowanie);
+            Test("Program with no file loaded", BezPliku);
+            Test("'!' from the device resets the form", BladUrzadzenia);
+            Test("a silent device times out with the bootloader hint", CicheUrzadzenie);
+            Test("a run after a stopped one waits for '#' and starts at page 0", Wznowienie);
+            Test("closing the window stops a run and closes the port", Zamkniecie);
+            Test("Help opens the help window as a dialog", Pomoc);
 
             Console.WriteLine(passed + " passed, " + failed + " failed");
             return failed == 0 ? 0 : 1;
